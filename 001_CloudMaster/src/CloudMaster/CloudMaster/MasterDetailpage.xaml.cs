@@ -16,6 +16,7 @@ namespace CloudMaster
 
             Detail = new HomePage(App.RedVal); //Мы должны инициализировать страницу детали
             Instance = this;
+            (Master as Menu).MyMenuList.ItemSelected += MyMenuList_ItemSelected;
         }
 
         void MyMenuList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
@@ -23,7 +24,7 @@ namespace CloudMaster
             var item = e.SelectedItem as MasterdetailPageItems;
             if (item != null)
             {
-                Detail.Navigation.PushAsync((Page)Activator.CreateInstance(item.TargetType));
+                Detail = (Page)Activator.CreateInstance(item.TargetType);
 
                 IsPresented = false;
             }

@@ -9,6 +9,7 @@ using CloudMaster.Customs;
 using CloudMaster.Interfaces;
 using CloudMaster.Models;
 using CloudMaster.OneDrive;
+using CloudMaster.OneDrive.ViewControllers;
 using Plugin.Share;
 using Plugin.Share.Abstractions;
 using Xamarin.Forms;

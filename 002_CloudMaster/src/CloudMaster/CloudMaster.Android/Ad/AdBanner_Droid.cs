@@ -25,7 +25,7 @@ namespace CloudMaster.Droid
                 AdView mAdView = new AdView(this.Context);
                 switch ((this.Element as AdBanner).Size)
                 {
-                    case AdBanner.Sizes.Banner:
+                    case AdBanner.Sizes.Standardbanner:
                         mAdView.AdSize = AdSize.Banner;
                         break;
                     case AdBanner.Sizes.LargeBanner:
@@ -40,7 +40,7 @@ namespace CloudMaster.Droid
                     case AdBanner.Sizes.Leaderboard:
                         mAdView.AdSize = AdSize.Leaderboard;
                         break;
-                    case AdBanner.Sizes.SmartBanner:
+                    case AdBanner.Sizes.SmartBannerPortrait:
                         mAdView.AdSize = AdSize.SmartBanner;
                         break;
                     default:

@@ -1,0 +1,7 @@
+namespace CloudMaster.OneDrive
+{
+    public interface IInitCallBackService
+    {
+        void OneDriveInitServiceResult(long[] SpaceAllocations, string[] userCred);
+    }
+}

@@ -1,0 +1,7 @@
+namespace CloudMaster.Interfaces
+{
+    public interface IAdInterstitial
+    {
+        bool ShowAd();
+    }
+}

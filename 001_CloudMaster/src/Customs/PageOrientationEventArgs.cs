@@ -1,0 +1,8 @@
+using System;
+
+namespace CloudMaster.Customs
+{
+    public class PageOrientationEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for CloudRail's Com.Cloudrail.SI SDK: each service is a folder under CLOUDRAIL_STUB_ROOT.
+namespace Com.Cloudrail.SI.Interfaces.Basic
+{
+    public interface IAuthenticating
+    {
+        void Logout();
+    }
+}
