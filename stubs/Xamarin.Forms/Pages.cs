@@ -75,6 +75,14 @@ namespace Xamarin.Forms
 
         public bool IsPresented { get; set; }
 
+        protected override bool OnBackButtonPressed()
+        {
+            if (!IsPresented)
+                return detail?.SendBackButtonPressed() ?? false;
+            IsPresented = false;
+            return true;
+        }
+
         public override IEnumerable<Element> LogicalChildren => new Element[] { master, detail }.Where(p => p != null);
 
         public override void SendAppearing()

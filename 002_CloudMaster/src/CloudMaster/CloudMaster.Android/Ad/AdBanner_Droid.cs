@@ -5,6 +5,7 @@ using Xamarin.Forms.Platform.Android;
 using CloudMaster;
 using CloudMaster.Droid;
 
+[assembly: ExportRenderer(typeof(AdBanner), typeof(AdBanner_Droid))]
 namespace CloudMaster.Droid
 {
     public class AdBanner_Droid : ViewRenderer
