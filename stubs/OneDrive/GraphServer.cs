@@ -26,7 +26,12 @@ namespace OneDriveStub
         {
             root = Path.GetFullPath(folder);
             Directory.CreateDirectory(root);
+            if (File.Exists(TokenFile))
+                tokens.UnionWith(File.ReadAllLines(TokenFile));
         }
+
+        // Issued tokens outlive a restart, as Graph's do.
+        string TokenFile => root + ".tokens";
 
         public string Start()
         {
@@ -95,7 +100,10 @@ namespace OneDriveStub
                 string code = System.Web.HttpUtility.ParseQueryString(new StreamReader(req.InputStream).ReadToEnd())["code"] ?? "", token = Guid.NewGuid().ToString("N");
                 lock (gate)
                     if (codes.Remove(code))
+                    {
                         tokens.Add("Bearer " + token);
+                        File.AppendAllText(TokenFile, "Bearer " + token + "\n");
+                    }
                     else
                         token = null;
                 if (token == null)
