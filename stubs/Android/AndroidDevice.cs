@@ -158,20 +158,19 @@ namespace Android.Emulator
             if (page == null)
                 return;
             page.Layout(new Rectangle(0, 0, ScreenWidth, ScreenHeight));
-            foreach (var element in Tree(page, false).Where(e => !renderers.ContainsKey(e)))
+            foreach (var element in Tree(page, false).Where(e => !renderers.ContainsKey(e)).ToList())
             {
-                Type type = element.GetType();
                 Type handler = null;
-                for (; handler == null && type != null; type = type.BaseType)
-                    handler = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetCustomAttributes<ExportRendererAttribute>())
-                        .FirstOrDefault(r => r.Handler == type)?.Target;
-                if (handler == null)
-                    continue;
-                var renderer = (IVisualElementRenderer)Activator.CreateInstance(handler, (Context)TopActivity);
+                for (Type type = element.GetType(); handler == null && type != null; type = type.BaseType)
+                    exported.Value.TryGetValue(type, out handler);
+                var renderer = handler == null ? null : (IVisualElementRenderer)Activator.CreateInstance(handler, (Context)TopActivity);
                 renderers[element] = renderer;
-                renderer.SetElement((VisualElement)element);
+                renderer?.SetElement((VisualElement)element);
             }
         }
+
+        readonly Lazy<Dictionary<Type, Type>> exported = new Lazy<Dictionary<Type, Type>>(() => AppDomain.CurrentDomain.GetAssemblies()
+            .SelectMany(a => a.GetCustomAttributes<ExportRendererAttribute>()).ToDictionary(r => r.Handler, r => r.Target));
 
         public object RendererOf(Element element) => Run(() => renderers.TryGetValue(element, out var r) ? r : null);
 
