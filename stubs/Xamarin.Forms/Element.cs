@@ -109,10 +109,12 @@ namespace Xamarin.Forms
             return new Size(WidthRequest >= 0 ? WidthRequest : 48, HeightRequest >= 0 ? HeightRequest : 48);
         }
 
-        public Task<bool> FadeTo(double opacity, uint length = 250, Easing easing = null)
+        // Ends at the opacity once the animation's time has passed; false as it was not cancelled.
+        public async Task<bool> FadeTo(double opacity, uint length = 250, Easing easing = null)
         {
+            await Task.Delay((int)length);
             Opacity = opacity;
-            return Task.FromResult(true);
+            return false;
         }
     }
 
