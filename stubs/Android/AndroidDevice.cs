@@ -69,7 +69,8 @@ namespace Android.Emulator
                 try
                 {
                     action();
-                    LayOut();
+                    if (queue.Count == 0) // one layout pass for what came at once, as a frame does
+                        LayOut();
                 }
                 catch (Exception e)
                 {
