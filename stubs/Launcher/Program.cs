@@ -30,7 +30,7 @@ namespace Launcher
                 Environment.SetEnvironmentVariable("ONEDRIVE_LOGIN_URL", address + "common/oauth2/v2.0/");
                 device = new AndroidDevice();
                 device.Launch(typeof(CloudMaster.Droid.MainActivity).Assembly);
-                Settle(2500);
+                Settle(2500, 20000);
                 string line;
                 while (!device.IsFinished && (line = Console.ReadLine()) != null)
                 {
@@ -45,7 +45,7 @@ namespace Launcher
                     {
                         Console.WriteLine("  " + e.Message.Split('\n')[0]);
                     }
-                    Settle(700);
+                    Settle(700, 3000);
                 }
                 Console.WriteLine(device.IsFinished ? "(the app has finished)" : "(input ended)");
             }
@@ -80,16 +80,15 @@ namespace Launcher
             }
         }
 
-        // Prints what changes until the device has shown the same for quiet milliseconds.
-        static void Settle(int quiet)
+        // Prints what changes until the device has shown the same for quiet milliseconds, or at
+        // most for longest, so that a command (Cancel) can reach a transfer still running.
+        static void Settle(int quiet, int longest)
         {
-            int still = 0;
-            while (still < quiet && still < 20000)
+            for (int still = 0, spent = 0; still < quiet && spent < longest; spent += 100)
             {
                 Thread.Sleep(100);
                 still = Print() ? 0 : still + 100;
             }
-            Print();
         }
 
         static bool Print()

@@ -124,16 +124,19 @@ namespace CloudMaster.Tests
         }
 
         [Fact]
-        public void Long_press_selects_rows_and_deletes_every_selected_file()
+        public void Long_press_starts_selection_the_header_selects_all_and_delete_takes_each_selected_file()
         {
             using (var phone = new Phone())
             {
                 foreach (var name in new[] { "a.txt", "b.txt", "c.txt" })
                     phone.Put(0, name);
                 phone.Open(0, "c.txt");
-                phone.Device.LongPress("a.txt");
+                phone.Device.LongPress("b.txt");
                 phone.Shows("[w_delete.png]");
-                phone.Device.Tap("b.txt");
+                Assert.Equal(1, phone.Device.Screen().Split("[select.png]").Length - 1);
+                phone.Device.Tap("w_unselect.png");
+                Assert.Equal(3, phone.Device.Screen().Split("[select.png]").Length - 1);
+                phone.Device.Tap("c.txt");
                 Assert.Equal(2, phone.Device.Screen().Split("[select.png]").Length - 1);
                 phone.Device.Tap("w_delete.png");
                 phone.Device.Tap("Delete");

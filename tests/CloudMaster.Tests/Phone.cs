@@ -90,7 +90,14 @@ namespace CloudMaster.Tests
             Assert.Empty(Device.Crashes);
             Device.Dispose();
             Graph.Dispose();
-            Directory.Delete(Root, true);
+            try
+            {
+                Directory.Delete(Root, true);
+            }
+            catch (IOException)
+            {
+                // A callback of the app may still be saving; the temp folder is left then.
+            }
         }
     }
 }

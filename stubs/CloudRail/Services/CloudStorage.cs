@@ -138,15 +138,7 @@ namespace Com.Cloudrail.SI.Services
             SignIn();
             string root = Path.GetFullPath(Path.Combine(Environment.GetEnvironmentVariable("CLOUDRAIL_STUB_ROOT") ?? Path.Combine(Path.GetTempPath(), "cloudrail"), folderName));
             Directory.CreateDirectory(root);
-            foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
-            {
-                if (part == "..")
-                {
-                    throw new ArgumentException("Invalid path: " + path);
-                }
-                root = Path.Combine(root, part);
-            }
-            return root;
+            return Path.Combine(root, Path.Combine(path.Split('/', StringSplitOptions.RemoveEmptyEntries)));
         }
     }
 }
