@@ -36,7 +36,6 @@ namespace Android.App
     public class Activity : Context
     {
         public Intent Intent { get; internal set; }
-        public bool IsFinishing { get; private set; }
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnResume() { }
@@ -51,7 +50,6 @@ namespace Android.App
 
         public void Finish()
         {
-            IsFinishing = true;
             AndroidDevice.Current.Finished(this);
         }
 

@@ -101,6 +101,8 @@ namespace Xamarin.Forms
     public class Application : Element
     {
         Page mainPage;
+        // The app's data folder is its own from the start, as a process's is.
+        readonly string StorePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".config", "PropertyStore.forms");
 
         public Application()
         {
@@ -121,8 +123,6 @@ namespace Xamarin.Forms
             get => mainPage;
             set { Page old = mainPage; mainPage = Adopt(value); Page.Swap(old, value, old != null && old.IsAppeared); }
         }
-
-        static string StorePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".config", "PropertyStore.forms");
 
         public Task SavePropertiesAsync()
         {

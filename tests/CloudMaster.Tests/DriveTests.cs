@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace CloudMaster.Tests
@@ -144,6 +145,26 @@ namespace CloudMaster.Tests
                 phone.Gone("a.txt");
                 phone.Shows("[add.png]");
                 Assert.Equal(new[] { "c.txt" }, Directory.GetFiles(phone.Drive(0)).Select(Path.GetFileName));
+            }
+        }
+
+        [Fact]
+        public void Cancel_stops_an_upload_and_closes_the_progress()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Put(0, "a.txt");
+                phone.Open(0, "a.txt");
+                string huge = phone.Local("huge.bin", 0);
+                using (var file = File.OpenWrite(huge))
+                    file.SetLength(512L << 20);
+                phone.Device.Tap("add.png");
+                phone.Device.Pick(huge);
+                phone.Shows("/512MB");
+                phone.Device.Tap("Cancel");
+                phone.Gone("Uploading File");
+                Thread.Sleep(1000);
+                Assert.Equal(new[] { "a.txt" }, Directory.GetFiles(phone.Drive(0)).Select(Path.GetFileName));
             }
         }
     }
