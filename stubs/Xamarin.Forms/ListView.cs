@@ -46,12 +46,24 @@ namespace Xamarin.Forms
         public Color SeparatorColor { get; set; } = Color.Default;
         public bool IsPullToRefreshEnabled { get; set; }
         public bool IsRefreshing { get; set; }
-        public object SelectedItem { get; private set; }
+        object selectedItem;
         public IReadOnlyList<Cell> TemplatedItems => cells;
 
         public event EventHandler<SelectedItemChangedEventArgs> ItemSelected;
         public event EventHandler<ItemTappedEventArgs> ItemTapped;
         public event EventHandler Refreshing;
+
+        public object SelectedItem
+        {
+            get => selectedItem;
+            set
+            {
+                if (selectedItem == value)
+                    return;
+                selectedItem = value;
+                ItemSelected?.Invoke(this, new SelectedItemChangedEventArgs(value));
+            }
+        }
 
         public IEnumerable ItemsSource
         {
@@ -113,11 +125,7 @@ namespace Xamarin.Forms
         public void NotifyRowTapped(int index)
         {
             object item = items[index];
-            if (SelectedItem != item)
-            {
-                SelectedItem = item;
-                ItemSelected?.Invoke(this, new SelectedItemChangedEventArgs(item));
-            }
+            SelectedItem = item;
             ItemTapped?.Invoke(this, new ItemTappedEventArgs(null, item));
         }
 

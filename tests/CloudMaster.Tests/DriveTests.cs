@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using CloudMaster.Interfaces;
+using Xamarin.Forms;
 using Xunit;
 
 namespace CloudMaster.Tests
@@ -61,10 +63,14 @@ namespace CloudMaster.Tests
                 phone.Device.Pick();
                 Assert.DoesNotContain("Uploading", phone.Device.Screen());
                 phone.Device.Tap("add.png");
-                phone.Device.Pick(phone.Local("a.txt", 99));
+                phone.Device.Pick(phone.Local("b.txt", 20), phone.Local("c.txt", 30), phone.Local("a.txt", 99));
                 phone.Shows("File Exis");
                 phone.Device.Answer("Ok");
+                phone.Shows("b.txt");
+                phone.Shows("c.txt");
+                phone.Shows("[add.png]");
                 Assert.Equal(10, new FileInfo(Path.Combine(phone.Drive(0), "a.txt")).Length);
+                Assert.Equal(30, new FileInfo(Path.Combine(phone.Drive(0), "c.txt")).Length);
             }
         }
 
@@ -73,13 +79,16 @@ namespace CloudMaster.Tests
         {
             using (var phone = new Phone())
             {
-                phone.Put(0, "doc.pdf", 123);
+                phone.Put(0, "doc.pdf", 1 << 20);
                 phone.Open(0, "doc.pdf");
+                int steps = 0;
+                phone.Device.Run(() => DependencyService.Get<IService>().OnTransferProgress += (o, e) => steps++);
                 phone.Menu("doc.pdf");
                 phone.Device.Tap("Download");
                 phone.Device.WaitUntil(() => phone.Device.Notifications.Count == 1);
                 string saved = Path.Combine(phone.Root, "android", "sdcard", "Download", "doc.pdf");
-                Assert.Equal(123, new FileInfo(saved).Length);
+                Assert.Equal(1 << 20, new FileInfo(saved).Length);
+                Assert.InRange(steps, 1, 20);
                 Assert.Equal("Downloaded File: doc.pdf", phone.Device.Run(() => phone.Device.Notifications[0].ToString()));
                 phone.Device.OpenNotification(0);
                 phone.Device.WaitUntil(() => phone.Device.Browsed.Contains(new Uri(saved).AbsoluteUri + " (application/pdf)"));

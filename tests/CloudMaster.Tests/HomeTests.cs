@@ -86,10 +86,19 @@ namespace CloudMaster.Tests
             using (var phone = new Phone())
             {
                 phone.SignIn(0);
+                phone.SignIn(2);
+                phone.Device.Tap("setting.png");
+                phone.Shows(Environment.UserName + "@googledrive");
+                phone.Device.Back();
+                phone.Shows("== HomePage");
                 phone.Device.Tap("setting.png");
                 phone.Shows(Environment.UserName + "@googledrive");
                 phone.Device.Tap("Logout");
                 phone.Shows("LogOut!");
+                phone.Device.Answer("Yes");
+                phone.Gone(Environment.UserName + "@googledrive");
+                Assert.Equal(new[] { 2 }, phone.Logined().Select(m => m.ServiceIndex));
+                phone.Device.Tap("Logout");
                 phone.Device.Answer("Yes");
                 phone.Shows("You are not logined to any service yet!");
                 Assert.Empty(phone.Logined());
@@ -133,6 +142,12 @@ namespace CloudMaster.Tests
             {
                 phone.Device.Tap("menu.png");
                 phone.Shows("About");
+                phone.Device.Tap("Settings");
+                phone.Shows("== Settings");
+                phone.Device.Run(() => Assert.False(((MasterDetailPage)phone.Device.ShownPage).IsPresented));
+                phone.Device.Tap("back.png");
+                phone.Shows("== HomePage");
+                phone.Device.Tap("menu.png");
                 phone.Device.Tap("Settings");
                 phone.Shows("== Settings");
                 phone.Device.Run(() => Assert.False(((MasterDetailPage)phone.Device.ShownPage).IsPresented));

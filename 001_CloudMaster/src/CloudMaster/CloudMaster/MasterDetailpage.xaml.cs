@@ -27,6 +27,7 @@ namespace CloudMaster
                 Detail = (Page)Activator.CreateInstance(item.TargetType);
 
                 IsPresented = false;
+                (Master as Menu).MyMenuList.SelectedItem = null;
             }
         }
     }

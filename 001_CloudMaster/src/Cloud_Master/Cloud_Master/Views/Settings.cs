@@ -205,6 +205,7 @@ namespace CloudMaster
         {
             base.OnDisappearing();
             Application.Current.Properties.Remove("LOGINED_SRVICES");
+            (DependencyService.Get<IService>()).OnLogout -= Settings_OnLogout;
         }
     }
 }

@@ -261,6 +261,7 @@ namespace CloudMaster
         {
             IsFileUploading = true;
             bool ifexist = false;
+            CurrentAction = 1;
             foreach (var i in Mlist)
             {
                 if (i.Name == System.IO.Path.GetFileName(Cp))
@@ -272,13 +273,11 @@ namespace CloudMaster
             if (ifexist)
             {
                 await this.DisplayAlert("File Exis", "File Already Exist on Cloud OR Rename File to Upload.", "Ok");
-                if (UploadActionList.Count > 0)
-                    PupolateActionSuccessResult(true);
+                PupolateActionSuccessResult(true);
             }
             else
             {
                 OnAction = true;
-                CurrentAction = 1;
                 if (CurrentService == 1)
                 {
                     Service s = await Service.GetService();

@@ -124,7 +124,7 @@ namespace CloudMaster.Droid.CloudService
             StreamProgress = new DownLoadFileProgress (CloudManager.GetInstance().GetService(s).Download(path), service, downloadFileSize);
             using (var ms = new MemoryStream())
             {
-                StreamProgress.CopyTo(ms);
+                StreamProgress.CopyTo(ms, 81920);
                 System.IO.File.WriteAllBytes(filePath = global::Android.OS.Environment.GetExternalStoragePublicDirectory
                     (global::Android.OS.Environment.DirectoryDownloads)?.ToString() + Java.IO.File.Separator + 
                     path.Substring(path.LastIndexOf('/') + 1, path.Length - 1 - path.LastIndexOf('/')), ms.ToArray());
