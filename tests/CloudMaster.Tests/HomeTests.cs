@@ -90,7 +90,7 @@ namespace CloudMaster.Tests
                 phone.Device.Tap("setting.png");
                 phone.Shows(Environment.UserName + "@googledrive");
                 phone.Device.Back();
-                phone.Shows("== HomePage");
+                phone.Device.WaitUntil(() => phone.Logined().Count == 2);
                 phone.Device.Tap("setting.png");
                 phone.Shows(Environment.UserName + "@googledrive");
                 phone.Device.Tap("Logout");
