@@ -32,12 +32,15 @@ namespace Xamarin.Forms
             foreach (var binding in Bindings)
             {
                 object source = BindingContext;
-                object value = source?.GetType().GetProperty(binding.Value)?.GetValue(source);
+                object value = binding.Value == "." ? source : source?.GetType().GetProperty(binding.Value)?.GetValue(source);
                 binding.Key.SetValue(this, XamlLoader.ConvertTo(value, binding.Key.PropertyType, GetType()));
             }
             foreach (var child in LogicalChildren)
                 child.ApplyBindings();
         }
+
+        public void SetBinding(BindableProperty targetProperty, string path) =>
+            Bindings.Add(new KeyValuePair<PropertyInfo, string>(GetType().GetProperty(targetProperty.PropertyName), path));
 
         public T FindByName<T>(string name)
         {
@@ -53,6 +56,13 @@ namespace Xamarin.Forms
                 child.Parent = this;
             return child;
         }
+    }
+
+    public sealed class BindableProperty
+    {
+        internal BindableProperty(string propertyName) { PropertyName = propertyName; }
+
+        public string PropertyName { get; }
     }
 
     public class ElementCollection<T> : Collection<T> where T : Element

@@ -44,6 +44,8 @@ namespace FFImageLoading.Forms
 {
     public class CachedImage : View
     {
+        public static readonly BindableProperty SourceProperty = new BindableProperty(nameof(Source));
+
         public ImageSource Source { get; set; }
         public Aspect Aspect { get; set; }
     }

@@ -26,6 +26,11 @@ namespace CloudMaster.Tests
                 phone.Device.Tap("Docs");
                 phone.Shows("(text.png)\n  note.txt");
                 phone.Gone("pic.png");
+                phone.Device.LongPress("note.txt");
+                phone.Shows("[select.png]");
+                phone.Device.Back();
+                phone.Shows("[add.png]");
+                Assert.Contains("note.txt", phone.Device.Screen());
                 phone.Device.Back();
                 phone.Shows("pic.png");
                 phone.Put(0, "new.txt");
@@ -71,6 +76,12 @@ namespace CloudMaster.Tests
                 phone.Shows("[add.png]");
                 Assert.Equal(10, new FileInfo(Path.Combine(phone.Drive(0), "a.txt")).Length);
                 Assert.Equal(30, new FileInfo(Path.Combine(phone.Drive(0), "c.txt")).Length);
+                string gone = phone.Local("gone.txt", 5);
+                File.Delete(gone);
+                phone.Device.Tap("add.png");
+                phone.Device.Pick(gone);
+                phone.Shows("Unfortunatly Opertion failed, Please try again!");
+                phone.Gone("Uploading File");
             }
         }
 

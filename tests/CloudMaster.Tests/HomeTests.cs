@@ -44,10 +44,15 @@ namespace CloudMaster.Tests
                 Assert.Equal(Environment.UserName + "@googledrive", accounts[0].UserEmail);
                 Assert.Equal(Environment.UserName + "@box", accounts[3].UserEmail);
                 phone.Put(2, "b.bin", 2048);
+                phone.Put(3, "c.bin", 200 << 20);
                 phone.Device.Tap("setting.png");
                 phone.Shows("== Settings");
                 phone.Device.Back();
                 phone.Shows("4kB");
+                phone.Shows("200MB");
+                phone.Device.WaitUntil(() => phone.Logined().Single(m => m.ServiceIndex == 3).Used == 200 << 20);
+                var box = phone.Logined().Single(m => m.ServiceIndex == 3);
+                phone.Shows("AVAIABLE\n  " + HomePage.GetSizeString(box.Total - box.Used));
             }
         }
 
@@ -130,6 +135,13 @@ namespace CloudMaster.Tests
                 var places = "abcdefghi".Select(c => screen.IndexOf("(" + c + ".png)")).ToList();
                 Assert.True(places[0] > 0);
                 Assert.Equal(places.OrderBy(p => p), places);
+                phone.Device.Run(() =>
+                {
+                    var carousel = phone.Tree(phone.Device.ShownPage).OfType<CarouselView.FormsPlugin.Abstractions.CarouselViewControl>().Single();
+                    var again = (ContentView)carousel.ItemTemplate.CreateContent();
+                    again.BindingContext = "e.png";
+                    Assert.Equal("e.png", ((FFImageLoading.Forms.CachedImage)again.Content).Source.ToString());
+                });
                 phone.Device.Back();
                 phone.Shows("== HomePage");
             }

@@ -65,6 +65,14 @@ namespace CloudMaster.Tests
                 phone.Gone("pic.png");
                 phone.Device.Back();
                 phone.Shows("pic.png");
+                phone.Put(1, "new.txt");
+                phone.Device.Run(() =>
+                {
+                    Page page = ((MasterDetailPage)phone.Device.ShownPage).Detail;
+                    page.SendDisappearing();
+                    page.SendAppearing();
+                });
+                phone.Shows("new.txt");
                 phone.Device.Back();
                 phone.Shows("== HomePage");
             }
@@ -75,8 +83,10 @@ namespace CloudMaster.Tests
         {
             using (var phone = new Phone())
             {
-                phone.Put(1, "a.txt");
-                phone.Open(1, "a.txt");
+                phone.Open(1, "One Drive");
+                phone.Device.Tap("add.png");
+                phone.Device.Pick(phone.Local("small.txt", 10));
+                phone.Shows("small.txt");
                 phone.Device.Tap("add.png");
                 phone.Device.Pick(phone.Local("big.bin", 4000000));
                 phone.Shows("big.bin");

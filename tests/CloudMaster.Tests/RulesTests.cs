@@ -1,3 +1,7 @@
+using System.IO;
+using CloudMaster.Customs;
+using CloudMaster.Droid.CloudService;
+using Xamarin.Forms;
 using Xunit;
 
 namespace CloudMaster.Tests
@@ -31,6 +35,37 @@ namespace CloudMaster.Tests
             Assert.Equal("video.png", MainPage.GetItemType("3gp", true));
             Assert.Equal("unknown.png", MainPage.GetItemType("zzz", true));
             Assert.Equal("application/pdf", MainPage.GetTypeFromFile("pdf"));
+        }
+
+        class Rows : CustomListview
+        {
+            public void Make(Cell cell, int index) => SetupContent(cell, index);
+        }
+
+        [Fact]
+        public void Cells_made_out_of_order_keep_their_items_places()
+        {
+            var list = new Rows();
+            Cell first = new ViewCell(), third = new ViewCell(), sixth = new ViewCell();
+            list.Make(first, 0);
+            list.Make(sixth, 5);
+            list.Make(third, 2);
+            Assert.Same(first, list.CellList[0]);
+            Assert.Same(third, list.CellList[2]);
+            Assert.Same(sixth, list.CellList[5]);
+        }
+
+        [Fact]
+        public void Progress_streams_report_the_length_and_position_of_what_they_read()
+        {
+            var upload = new StreamProgress(new MemoryStream(new byte[5000]), new Dep());
+            var download = new DownLoadFileProgress(new MemoryStream(new byte[3000]), new Dep(), 3000);
+            Assert.Equal(5000, upload.Length);
+            Assert.Equal(3000, download.Length);
+            upload.CopyToAsync(new MemoryStream()).Wait();
+            download.Read(new byte[1000], 0, 1000);
+            Assert.Equal(5000, upload.Position);
+            Assert.Equal(1000, download.Position);
         }
     }
 }

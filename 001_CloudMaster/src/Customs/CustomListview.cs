@@ -21,7 +21,13 @@ namespace CloudMaster.Customs
         protected override void SetupContent(Cell content, int index)
         {
             base.SetupContent(content, index);
-            CellList.Insert(index, content);
+            // Rows are made as they come into view: a row made ahead of the ones before it keeps its place.
+            while (CellList.Count < index)
+                CellList.Add(null);
+            if (index < CellList.Count && CellList[index] == null)
+                CellList[index] = content;
+            else
+                CellList.Insert(index, content);
         }
 
         protected override void UnhookContent(Cell content)

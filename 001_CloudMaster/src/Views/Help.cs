@@ -52,6 +52,7 @@ namespace CloudMaster
 
                                 }
                     };
+                    (frame.Content as CachedImage).SetBinding(CachedImage.SourceProperty, ".");
 
                     if (i == MPlist.Length - 1)
                     {

@@ -152,7 +152,7 @@ namespace CloudMaster {
 					await Task.Factory.StartNew(() => { return service.GetSpaceAllocation("v1.0/me/drive",this); });
 				}else
 					await DisplayAlert("Alert", "Configuration You SignedIn", "Ok");
-				foreach(var ser in LOGINED_SRVICES) {
+				foreach(var ser in LOGINED_SRVICES.ToArray()) {
 					UpdateSpacesUIAsync(new long[] { ser.Used, ser.Total }, ser.ServiceIndex);
 				}
 			} else {
@@ -162,7 +162,7 @@ namespace CloudMaster {
 				if (!service.IsConnected)
 					return;
 				await Task.Factory.StartNew(async () => {
-					foreach (var item in LOGINED_SRVICES) {
+					foreach (var item in LOGINED_SRVICES.ToArray()) {
 						if(item.ServiceIndex == 1) {
 							var onservice = await Service.GetService();
 							await onservice.GetSpaceAllocation("v1.0/me/drive", this);
@@ -223,6 +223,7 @@ namespace CloudMaster {
 
 		void FreshAllocations(long[] sp,int s) {
 			var mStack = (((FrameList[s].Content as StackLayout).Children[4] as StackLayout));
+			((mStack.Children[0] as StackLayout).Children[1] as Label).Text = GetSizeString(sp[1] - sp[0]);
 			((mStack.Children[1] as StackLayout).Children[1] as Label).Text = GetSizeString(sp[0]);
 			((mStack.Children[2] as Frame).Content as BoxView).WidthRequest = MprogressWidth[s] =(mStack.Children[2] as Frame).Width / 100 * (((double)sp[1] - sp[0]) / sp[1]) * 100;
 		}

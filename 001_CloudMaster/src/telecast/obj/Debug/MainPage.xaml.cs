@@ -40,7 +40,7 @@ namespace CloudMaster
         {
             CurrentService = service;
             string[] Titles = { "Google Drive", "One Drive", "DropBox", "Box" };
-            CurrentDir.Push(service == 1 ? "v1.0/me/drive/root/children" : "/");
+            CurrentDir.Push(service == 1 ? "root" : "/");
             s = DependencyService.Get<IService>();
             InitializeComponent();
             if (Device.RuntimePlatform == "iOS")
@@ -93,7 +93,7 @@ namespace CloudMaster
         {
             if (!SelectionEnabled)
             {
-                foreach (var item in MainList.CellList)
+                foreach (var item in MainList.CellList.OfType<ViewCell>())
                 {
                     var im = ((item as ViewCell).View as StackLayout).Children[2] as ImageButton;
                     im.Source = "unselect.png";
@@ -135,7 +135,7 @@ namespace CloudMaster
 
         private void UnSelectItems()
         {
-            foreach (var item in MainList.CellList)
+            foreach (var item in MainList.CellList.OfType<ViewCell>())
             {
                 var im = ((item as ViewCell).View as StackLayout).Children[2] as ImageButton;
                 im.Source = "dots.png";
@@ -176,7 +176,7 @@ namespace CloudMaster
                     else
                     {
                         (sender as ImageButton).Source = "w_select.png";
-                        foreach (var item in MainList.CellList)
+                        foreach (var item in MainList.CellList.OfType<ViewCell>())
                         {
                             var im = ((item as ViewCell).View as StackLayout).Children[2] as ImageButton;
                             if ((im.Source as FileImageSource).File == "unselect.png")
@@ -368,7 +368,7 @@ namespace CloudMaster
                 if (CurrentService == 1)
                 {
                     Service s =await Service.GetService();
-                    s.GetDirectory(CurrentDir.Peek(), this);
+                    s.GetDirectory("v1.0/me/drive/items/" + CurrentDir.Peek() + "/children", this);
                     return;
                 }
                 await Task.Factory.StartNew(() => s.LoadAction(CurrentDir.Peek(), 0, CurrentService, 0));
@@ -387,7 +387,7 @@ namespace CloudMaster
             if (OnAction)
                 return true;
 
-            if (CurrentDir.Count > 1)
+            if (CurrentDir.Count > 1 && !Pmenu.IsVisible && !SelectionEnabled)
             {
                 CurrentDir.Pop();
                 Loader.IsVisible = OnAction = true;

@@ -14,6 +14,8 @@ namespace CloudMaster.Droid.CloudService
             srvc = service;
             fs = downloadFileSize;
         }
+        public override long Length => fs;
+        public override long Position { get => c; set => c = stream.Position = value; }
         public override int Read(byte[] buffer, int offset, int count)
         {
             int h = stream.Read(buffer, offset, count);

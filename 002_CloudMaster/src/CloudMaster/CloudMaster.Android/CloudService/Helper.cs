@@ -107,7 +107,7 @@ namespace CloudMaster.Droid.CloudService
             }
             catch (System.Exception)
             {
-
+                callBack?.UploadFileResponse(EventArgs.Empty, false);
             }
         }
      /// <summary>

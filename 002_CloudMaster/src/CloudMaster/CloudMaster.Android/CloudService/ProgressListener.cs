@@ -20,6 +20,8 @@ namespace CloudMaster.Droid.CloudService
             Size = stream.Length;
             s= stream;
         }
+        public override long Length => Size;
+        public override long Position { get => OffSet; set => OffSet = s.Position = value; }
         public override int ReadByte()
         {
             int h = s.ReadByte();
