@@ -17,6 +17,7 @@ namespace CloudMaster.Tests
             using (var phone = new Phone())
             {
                 phone.Put(0, "Docs/note.txt");
+                phone.Put(0, "Old/x.txt");
                 phone.Put(0, "pic.png");
                 phone.Open(0, "pic.png");
                 string screen = phone.Device.Screen();
@@ -36,6 +37,12 @@ namespace CloudMaster.Tests
                 phone.Put(0, "new.txt");
                 phone.Device.Pull();
                 phone.Shows("new.txt");
+                Directory.Delete(Path.Combine(phone.Drive(0), "Old"), true);
+                phone.Device.Tap("Old");
+                phone.Shows("Unfortunatly Opertion failed, Please try again!");
+                phone.Device.Tap("Ok");
+                phone.Device.Back();
+                phone.Gone("Loading Data");
                 phone.Device.Back();
                 phone.Shows("== HomePage");
             }
@@ -91,6 +98,7 @@ namespace CloudMaster.Tests
             using (var phone = new Phone())
             {
                 phone.Put(0, "doc.pdf", 1 << 20);
+                string gone = phone.Put(0, "gone.txt");
                 phone.Open(0, "doc.pdf");
                 int steps = 0;
                 phone.Device.Run(() => DependencyService.Get<IService>().OnTransferProgress += (o, e) => steps++);
@@ -103,6 +111,11 @@ namespace CloudMaster.Tests
                 Assert.Equal("Downloaded File: doc.pdf", phone.Device.Run(() => phone.Device.Notifications[0].ToString()));
                 phone.Device.OpenNotification(0);
                 phone.Device.WaitUntil(() => phone.Device.Browsed.Contains(new Uri(saved).AbsoluteUri + " (application/pdf)"));
+                File.Delete(gone);
+                phone.Menu("gone.txt");
+                phone.Device.Tap("Download");
+                phone.Shows("Unfortunatly Opertion failed, Please try again!");
+                phone.Gone("Downloading File");
             }
         }
 
@@ -124,6 +137,10 @@ namespace CloudMaster.Tests
                 phone.Shows("[Open]");
                 phone.Device.Tap("Open");
                 phone.Device.WaitUntil(() => phone.Device.Browsed.Contains(link));
+                File.Delete(Path.Combine(phone.Drive(0), "doc.pdf"));
+                phone.Menu("doc.pdf");
+                phone.Device.Tap("Share");
+                phone.Shows("Unfortunatly Opertion failed, Please try again!");
             }
         }
 
@@ -141,6 +158,11 @@ namespace CloudMaster.Tests
                 phone.Device.Tap("Yes");
                 phone.Gone("a.txt");
                 Assert.Equal(new[] { "b.txt" }, Directory.GetFiles(phone.Drive(0)).Select(Path.GetFileName));
+                File.Delete(Path.Combine(phone.Drive(0), "b.txt"));
+                phone.Menu("b.txt");
+                phone.Device.Tap("Delete");
+                phone.Device.Tap("Yes");
+                phone.Shows("Unfortunatly Opertion failed, Please try again!");
             }
         }
 

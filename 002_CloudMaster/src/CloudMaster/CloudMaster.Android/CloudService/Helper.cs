@@ -72,21 +72,33 @@ namespace CloudMaster.Droid.CloudService
         internal void DeleteFilr(string p, Dep dep, int servive)
         {
             callBack = dep;
-            ICloudStorage cloudStorage = CloudManager.GetInstance().GetService(servive);
+            try
+            {
+                ICloudStorage cloudStorage = CloudManager.GetInstance().GetService(servive);
 
                 cloudStorage.Delete(p);
                 callBack.UploadFileResponse(EventArgs.Empty, true);
-
+            }
+            catch (System.Exception)
+            {
+                callBack?.UploadFileResponse(EventArgs.Empty, false);
+            }
      }
 
         internal void Share(string p, Dep dep,int servive)
         {
             callBack = dep;
-            ICloudStorage cloudStorage = CloudManager.GetInstance().GetService(servive);
-            
-            string link = cloudStorage.CreateShareLink(p);
-            callBack.OnServiceActionCompletion(EventArgs.Empty,link);
-            
+            try
+            {
+                ICloudStorage cloudStorage = CloudManager.GetInstance().GetService(servive);
+
+                string link = cloudStorage.CreateShareLink(p);
+                callBack.OnServiceActionCompletion(EventArgs.Empty,link);
+            }
+            catch (System.Exception)
+            {
+                callBack?.UploadFileResponse(EventArgs.Empty, false);
+            }
         }
 
         /// <summary>
@@ -121,16 +133,23 @@ namespace CloudMaster.Droid.CloudService
         {
             callBack = service;
             string filePath = "";
-            StreamProgress = new DownLoadFileProgress (CloudManager.GetInstance().GetService(s).Download(path), service, downloadFileSize);
-            using (var ms = new MemoryStream())
+            try
             {
-                StreamProgress.CopyTo(ms, 81920);
-                System.IO.File.WriteAllBytes(filePath = global::Android.OS.Environment.GetExternalStoragePublicDirectory
-                    (global::Android.OS.Environment.DirectoryDownloads)?.ToString() + Java.IO.File.Separator + 
-                    path.Substring(path.LastIndexOf('/') + 1, path.Length - 1 - path.LastIndexOf('/')), ms.ToArray());
+                StreamProgress = new DownLoadFileProgress (CloudManager.GetInstance().GetService(s).Download(path), service, downloadFileSize);
+                using (var ms = new MemoryStream())
+                {
+                    StreamProgress.CopyTo(ms, 81920);
+                    System.IO.File.WriteAllBytes(filePath = global::Android.OS.Environment.GetExternalStoragePublicDirectory
+                        (global::Android.OS.Environment.DirectoryDownloads)?.ToString() + Java.IO.File.Separator + 
+                        path.Substring(path.LastIndexOf('/') + 1, path.Length - 1 - path.LastIndexOf('/')), ms.ToArray());
+                }
+                callBack.UploadFileResponse(EventArgs.Empty, true);
+                SetNotification(filePath);
             }
-            callBack.UploadFileResponse(EventArgs.Empty, true);
-            SetNotification(filePath);
+            catch (System.Exception)
+            {
+                callBack?.UploadFileResponse(EventArgs.Empty, false);
+            }
         }
         /// <summary>
         /// get the Service directory
@@ -141,7 +160,16 @@ namespace CloudMaster.Droid.CloudService
         {
             callBack = service;
             ObservableCollection<Directory> dir = null;
-            IList<CloudMetaData> children = CloudManager.GetInstance().GetService(s).GetChildren(p);
+            IList<CloudMetaData> children;
+            try
+            {
+                children = CloudManager.GetInstance().GetService(s).GetChildren(p);
+            }
+            catch (System.Exception)
+            {
+                callBack?.UploadFileResponse(EventArgs.Empty, false);
+                return;
+            }
             children.OrderBy(x => x.Folder);
             dir = new ObservableCollection<Directory>();
             foreach (CloudMetaData item in children)
