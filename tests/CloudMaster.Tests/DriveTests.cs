@@ -137,6 +137,7 @@ namespace CloudMaster.Tests
                 phone.Shows("[Open]");
                 phone.Device.Tap("Open");
                 phone.Device.WaitUntil(() => phone.Device.Browsed.Contains(link));
+                phone.Gone("[Open]");
                 File.Delete(Path.Combine(phone.Drive(0), "doc.pdf"));
                 phone.Menu("doc.pdf");
                 phone.Device.Tap("Share");
@@ -162,7 +163,7 @@ namespace CloudMaster.Tests
                 phone.Menu("b.txt");
                 phone.Device.Tap("Delete");
                 phone.Device.Tap("Yes");
-                phone.Shows("Unfortunatly Opertion failed, Please try again!");
+                phone.Gone("Deleting File");
             }
         }
 
