@@ -232,6 +232,8 @@ namespace CloudMaster {
 		}
 
 		private void Service_OnServiceAllocationCompletionResult(object s, object e) {
+			if (MasterDetailpage.Instance.Detail != this)
+				return;
 			if(e == null) {
 				Device.BeginInvokeOnMainThread(() => {
 					DisplayAlert("Error!", "An Internal error occurred. Close application and try again. Or Contact to product retailer ", "Ok");
@@ -268,6 +270,8 @@ namespace CloudMaster {
 		}
 
 		public void OneDriveInitServiceResult(long[] SpaceAllocations, string[] userCred) {
+			if (MasterDetailpage.Instance.Detail != this)
+				return;
 			if (SpaceAllocations == null) {
 				Device.BeginInvokeOnMainThread(() => {
 					DisplayAlert("Error!", "An Internal error occurred. Close application and try again. Or Contact to product retailer ", "Ok");
