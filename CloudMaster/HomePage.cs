@@ -95,12 +95,12 @@ namespace CloudMaster {
 						break;
 				}
 			};
-			var ServiceNames = new string[] { "#FFAA00", "#17D800", "#29ABE2" ,"#094ab2"};
+			var ServiceColors = new string[] { "#FFAA00", "#17D800", "#29ABE2" ,"#094ab2"};
 			var free = new string[] { "15 GB", "5 GB ", "2 GB" ,"10 GB"};
 			for(int i = 0; i < FrameList.Length;i++) {
 				FrameList[i] =new Frame() {CornerRadius=15,HasShadow=true,BackgroundColor=Color.White,FlowDirection=FlowDirection.LeftToRight,BorderColor=Color.Transparent ,Margin=Device.RuntimePlatform=="iOS"? new Thickness(2,0,0,0):0,VerticalOptions=LayoutOptions.FillAndExpand,
 					Padding=0, GestureRecognizers= { new TapGestureRecognizer() { CommandParameter=i,Command= new Command(ButtonCommand)}  }, Content= new StackLayout() { Orientation=StackOrientation.Horizontal,VerticalOptions=LayoutOptions.Fill, BackgroundColor=Color.Transparent,Spacing=0,Children= {
-						new BoxView(){CornerRadius=10,HorizontalOptions=LayoutOptions.Start,WidthRequest=20,BackgroundColor=Color.FromHex(ServiceNames[i])},
+						new BoxView(){CornerRadius=10,HorizontalOptions=LayoutOptions.Start,WidthRequest=20,BackgroundColor=Color.FromHex(ServiceColors[i])},
 						new BoxView(){Margin=new Thickness(Device.RuntimePlatform=="Android"?-6:-10,Device.RuntimePlatform=="Android"?1:0,0,Device.RuntimePlatform=="Android"?1:0),HorizontalOptions=LayoutOptions.Start,WidthRequest=10,BackgroundColor=Color.White}  ,
 						new Image(){Margin=new Thickness(Device.RuntimePlatform=="Android"?5:0,0,10,0),Source="_"+i.ToString(),Aspect=Aspect.AspectFit, VerticalOptions=LayoutOptions.Center },
 						new BoxView(){WidthRequest=1,Color=Color.Gray,VerticalOptions=LayoutOptions.FillAndExpand},

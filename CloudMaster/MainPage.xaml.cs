@@ -24,7 +24,7 @@ namespace CloudMaster
         private IService s;
         bool SelectionEnabled;
         List<Directory> SelectedItems;
-        Directory CurrentItemIndex;
+        Directory CurrentItem;
         bool OnAction;
         Task task;
         ObservableCollection<Directory> Mlist = new ObservableCollection<Directory>();
@@ -69,9 +69,9 @@ namespace CloudMaster
                 }
                 else
                 {
-                    CurrentItemIndex = item;
+                    CurrentItem = item;
                     Pmenu.IsVisible = true;
-                    if (!CurrentItemIndex.IsFile)
+                    if (!CurrentItem.IsFile)
                         DownloadButton.IsEnabled = false;
                     else
                         DownloadButton.IsEnabled = true;
@@ -95,7 +95,7 @@ namespace CloudMaster
             {
                 foreach (var item in MainList.CellList.OfType<ViewCell>())
                 {
-                    var im = ((item as ViewCell).View as StackLayout).Children[2] as ImageButton;
+                    var im = (item.View as StackLayout).Children[2] as ImageButton;
                     im.Source = "unselect.png";
                 }
                 SelectedItems = new List<Directory>();
@@ -137,7 +137,7 @@ namespace CloudMaster
         {
             foreach (var item in MainList.CellList.OfType<ViewCell>())
             {
-                var im = ((item as ViewCell).View as StackLayout).Children[2] as ImageButton;
+                var im = (item.View as StackLayout).Children[2] as ImageButton;
                 im.Source = "dots.png";
             }
             SelectedItems.Clear();
@@ -153,9 +153,9 @@ namespace CloudMaster
                 SelectedItem(sender as ImageButton);
                 return;
             }
-            CurrentItemIndex = (sender as ImageButton).BindingContext as Directory;
+            CurrentItem = (sender as ImageButton).BindingContext as Directory;
             Pmenu.IsVisible = true;
-            if (!CurrentItemIndex.IsFile)
+            if (!CurrentItem.IsFile)
                 DownloadButton.IsEnabled = false;
             else
                 DownloadButton.IsEnabled = true;
@@ -178,7 +178,7 @@ namespace CloudMaster
                         (sender as ImageButton).Source = "w_select.png";
                         foreach (var item in MainList.CellList.OfType<ViewCell>())
                         {
-                            var im = ((item as ViewCell).View as StackLayout).Children[2] as ImageButton;
+                            var im = (item.View as StackLayout).Children[2] as ImageButton;
                             if ((im.Source as FileImageSource).File == "unselect.png")
                             {
                                 SelectedItems.Add((im.BindingContext as Directory));
@@ -208,7 +208,7 @@ namespace CloudMaster
         {
             PostActionList = new Stack<Directory>(SelectedItems);
             ProgressText.Text = "Downloading File (1/" + SelectedItems.Count + ")";
-            CurrentItemIndex = PostActionList.Pop();
+            CurrentItem = PostActionList.Pop();
             DownloadFile();
         }
 
@@ -315,13 +315,13 @@ namespace CloudMaster
             if (CurrentService == 1)
             {
                 Service s = await Service.GetService();
-                s.DownLoadFileAsync(CurrentItemIndex.path,CurrentItemIndex.size,this,CurrentItemIndex.Name,tokenSource.Token);
+                s.DownLoadFileAsync(CurrentItem.path,CurrentItem.size,this,CurrentItem.Name,tokenSource.Token);
                 return;
             }
             task = Task.Factory.StartNew(
             () =>
             {
-                s.LoadAction(CurrentItemIndex.path, 2, CurrentService, CurrentItemIndex.size);
+                s.LoadAction(CurrentItem.path, 2, CurrentService, CurrentItem.size);
             }, tokenSource.Token);
         }
 
@@ -334,10 +334,10 @@ namespace CloudMaster
             if (CurrentService == 1)
             {
                 Service s = await Service.GetService();
-                await s.CreateShareLink("v1.0/me/drive/items/"+CurrentItemIndex.id+"/createLink", this);
+                await s.CreateShareLink("v1.0/me/drive/items/"+CurrentItem.id+"/createLink", this);
                 return;
             }
-            await Task.Factory.StartNew(() => s.LoadAction(CurrentItemIndex.path, 4,CurrentService, 0));
+            await Task.Factory.StartNew(() => s.LoadAction(CurrentItem.path, 4,CurrentService, 0));
         }
 
         private async void DeleteFile()
@@ -349,10 +349,10 @@ namespace CloudMaster
             if (CurrentService == 1)
             {
                 Service s = await Service.GetService();
-                await s.DeleteFileAsync("v1.0/me/drive/items//"+CurrentItemIndex.id, this);
+                await s.DeleteFileAsync("v1.0/me/drive/items//"+CurrentItem.id, this);
                 return;
             }
-            await Task.Factory.StartNew(() => s.LoadAction(CurrentItemIndex.path, 3, CurrentService, 0));
+            await Task.Factory.StartNew(() => s.LoadAction(CurrentItem.path, 3, CurrentService, 0));
         }
 
         protected override async void OnAppearing()
@@ -478,7 +478,7 @@ namespace CloudMaster
                         {
                             if (PostActionList.Count > 0)
                             {
-                                CurrentItemIndex = PostActionList.Pop();
+                                CurrentItem = PostActionList.Pop();
                                 DeleteFile();
                                 LoaderText.Text = "Deleting File (" + (SelectedItems.Count - PostActionList.Count) + "/" + SelectedItems.Count + ")";
                             }
@@ -499,7 +499,7 @@ namespace CloudMaster
                         if (SelectionEnabled)
                             if (PostActionList.Count > 0)
                             {
-                                CurrentItemIndex = PostActionList.Pop();
+                                CurrentItem = PostActionList.Pop();
                                 DownloadFile();
                                 ProgressText.Text = "Downloading File (" + (SelectedItems.Count - PostActionList.Count) + "/" + SelectedItems.Count + ")";
                             }
@@ -679,7 +679,7 @@ namespace CloudMaster
                 {
                     LoaderText.Text = "Deleting File (1/" + SelectedItems.Count + ")";
                     PostActionList = new Stack<Directory>(SelectedItems);
-                    CurrentItemIndex = PostActionList.Pop();
+                    CurrentItem = PostActionList.Pop();
                 }
                 else
                     ClossDialogueBox();

@@ -227,7 +227,7 @@ namespace CloudMaster.Droid.CloudService
         public  void SetNotification(string m)
         {
             NotificationManager notificationManager = (NotificationManager)MainActivity.Instance.GetSystemService(Context.NotificationService);
-            if((int) Build.VERSION.SdkInt >= 26)
+            if(Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
               
                 NotificationChannel channel = new NotificationChannel("default", "Download", NotificationImportance.Default);

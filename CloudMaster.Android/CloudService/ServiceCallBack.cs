@@ -3,7 +3,6 @@ using Com.Cloudrail.SI.Types;
 using System;
 using Xamarin.Forms;
 using Java.IO;
-using Android.OS; 
 namespace CloudMaster.Droid.CloudService
 {
     public interface ServiceCallBack

@@ -40,7 +40,7 @@ namespace CloudMaster
                     {
                         StyleId = model.ServiceIndex.ToString(),
                         Text = "Logout",
-                        VerticalOptions=Device.RuntimePlatform == "iOS"?LayoutOptions.Center :LayoutOptions.Center, Image= (FileImageSource)"logout.png",
+                        VerticalOptions=Device.RuntimePlatform == "iOS"?LayoutOptions.Center :LayoutOptions.Center, Image= "logout.png",
                         HorizontalOptions = LayoutOptions.EndAndExpand,
                     };
                     btoLogout.Clicked += MimageButton_Clicked;

@@ -8,7 +8,7 @@ namespace Android.OS
     {
     }
 
-    public enum BuildVersionCodes { P = 28 }
+    public enum BuildVersionCodes { O = 26, P = 28 }
 
     public static class Build
     {
